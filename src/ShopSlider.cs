@@ -320,7 +320,7 @@ public class ShopSlider : MonoBehaviour
 			}
 			// Only items with an IAP get prices requested in GetPrices and are offered to the
 			// prize machine.
-			if (instantiatedItems [i].ThisIAP != MonetizationManager.IAP_.none) {//Items that are consumable items (those purchasable multiple times) need to be stored and later have prices requested from Android OS new updates
+			if (instantiatedItems [i].ThisIAP != ShopItem.IAPType.none) {//Items that are consumable items (those purchasable multiple times) need to be stored and later have prices requested from Android OS new updates
 				pricedItems.Add (instantiatedItems [i]);
 				prizeMachine.PossibleItems.Add (instantiatedItems [i]);
 			}
@@ -429,7 +429,7 @@ public class ShopSlider : MonoBehaviour
 
 		// A press on the purchase button for an item with no IAP does nothing.
 		if (id == 0) {												//Purchase button differnt behaviour for some locations when purchase is not avaliable
-			if (CurrentHighlight.ThisIAP != MonetizationManager.IAP_.none) {//No purchase avaliable for this item, but some locations have no IAP and still need a select button as they are considered unlocked
+			if (CurrentHighlight.ThisIAP != ShopItem.IAPType.none) {//No purchase avaliable for this item, but some locations have no IAP and still need a select button as they are considered unlocked
 				paymentManager.BuyItem(CurrentHighlight.ThisIAP.ToString(),this);
 				DisableBackButton();
 			}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the game as the start does: the same options, scenes and typed commands.
+/// </summary>
+static class Play
+{
+    /// <summary>Opens the start with these options, the output kept rather than printed.</summary>
+    public static void Open(params string[] args)
+    {
+        Engine.Writer = null;
+        Host.Open(args.Concat(new[] { "--seed", "7" }).ToArray());
+    }
+
+    /// <summary>Opens the game scene and waits until the fish has swum in and is ready.</summary>
+    public static Gameplay Game(params string[] args)
+    {
+        Open(args.Concat(new[] { "--scene", "1" }).ToArray());
+        Do("wait 5");
+        Gameplay gameplay = Object.FindObjectOfType<Gameplay>();
+        Assert.True(gameplay.ReadyToPlay);
+        return gameplay;
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            Host.Execute(command);
+    }
+
+    /// <summary>What the command printed.</summary>
+    public static List<string> Printed(string command)
+    {
+        int from = Engine.Output.Count;
+        Do(command);
+        return Engine.Output.Skip(from).ToList();
+    }
+
+    /// <summary>The texts shown now, by object name.</summary>
+    public static string Shown(string name)
+    {
+        string line = Printed("show").FirstOrDefault(l => l.StartsWith(name + ": "));
+        return line == null ? null : line.Substring(name.Length + 2);
+    }
+
+    public static bool Logged(string text) { return Engine.Output.Any(l => l.Contains(text)); }
+
+    public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+    public static PlayerFish Fish { get { return Find<Unlockables>().CurrentCharacter; } }
+}
