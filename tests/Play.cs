@@ -30,6 +30,14 @@ static class Play
         return gameplay;
     }
 
+    /// <summary>A preferences file for --prefs holding these whole numbers, "key=value".</summary>
+    public static string Prefs(params string[] ints)
+    {
+        string path = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllLines(path, ints.Select(i => "int\t" + i.Replace("=", "\t")));
+        return path;
+    }
+
     public static void Do(params string[] commands)
     {
         foreach (string command in commands)

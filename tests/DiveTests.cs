@@ -1,0 +1,106 @@
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class DiveTests
+{
+    static void Taps(int count)
+    {
+        for (int i = 0; i < count; i++)
+            Play.Do("tap 540 1500", "wait 0.2");
+    }
+
+    [Fact]
+    public void ATapDivesTapsSwimDownAndTheHudShowsTheDepth()
+    {
+        Gameplay gameplay = Play.Game();
+        Play.Do("tap 540 1500");
+        Assert.True(gameplay.GameOn);
+        Assert.False(gameplay.AtSurface);
+        Assert.True(Play.Find<DiveEffect>().show);
+        Play.Do("wait 1");
+        Assert.Equal("DEPTH", Play.Shown("HudScoreTitle"));
+        Assert.Null(Play.Shown("MenuScore"));
+        Taps(20);
+        PlayerFish fish = Play.Fish;
+        // Taps stack down to the clamp of 17.5 a second.
+        Play.Do("tap 540 1500");
+        Assert.InRange(fish.Velocity().y, -17.51f, -16.5f);
+        Assert.Equal(Mathf.FloorToInt(-fish.transform.position.y / 12).ToString(), Play.Shown("TextScore"));
+        Assert.True(gameplay.Points >= 2);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ATapOnAnIconOpensItAndStartsNoDive()
+    {
+        Gameplay gameplay = Play.Game("--player", "Ann");
+        Play.Do("press LeaderboardIcon", "wait 0.2");
+        Assert.False(gameplay.GameOn);
+        Assert.True(Play.Logged("dialog: Play Games"));
+    }
+
+    [Theory]
+    [InlineData("--seed")]
+    [InlineData("--no-gyro")]
+    public void TiltSteersByGyroOrAccelerometer(string option)
+    {
+        if (option == "--no-gyro")
+            Play.Game(option);
+        else
+            Play.Game();
+        Play.Do("tap 540 1500", "tilt 0.2", "wait 1");
+        Assert.True(Play.Fish.transform.position.z > 1.5f);
+        Play.Do("tilt -0.2", "wait 1.5");
+        Assert.True(Play.Fish.transform.position.z < -1.5f);
+    }
+
+    [Fact]
+    public void LevelsRaiseTheEnemyDensity()
+    {
+        Gameplay gameplay = Play.Game();
+        LevelSpawner spawner = Play.Find<LevelSpawner>();
+        Assert.Equal(spawner.EnemyDensities[0], spawner.ItemDensity);
+        Play.Do("tap 540 1500");
+        gameplay.Points = spawner.DepthPerLevel;
+        Play.Do("wait 0.1");
+        Assert.True(Play.Logged("Level 1 reached!"));
+        Assert.Equal(spawner.EnemyDensities[1], spawner.ItemDensity);
+    }
+
+    [Fact]
+    public void OutOfAirTheFishDiesAndANewBestIsShownSavedAndReset()
+    {
+        string prefs = Play.Prefs();
+        Gameplay gameplay = Play.Game("--prefs", prefs);
+        Play.Do("tap 540 1500");
+        Taps(8);
+        PlayerFish fish = Play.Fish;
+        Assert.True(fish.Alive);
+        Play.Do("wait 9");
+        Assert.False(fish.Alive);
+        Assert.False(gameplay.GameOn);
+        int score = gameplay.Points;
+        Assert.Equal("NEW BEST: " + score + " M", Play.Shown("TextHighScore"));
+        Assert.Equal(score, PlayerPrefs.GetInt("HighScore"));
+        Play.Do("wait 3");
+        Assert.True(gameplay.AtSurface);
+        Assert.Null(Play.Shown("TextScore"));
+        Assert.Null(Play.Shown("TextHighScore"));
+        Assert.Equal(score.ToString(), Play.Shown("MenuScore"));
+        Assert.Contains("HighScore\t" + score, System.IO.File.ReadAllText(prefs));
+        // A whole new fish swims in and dives again.
+        Assert.NotSame(fish, Play.Fish);
+        Play.Do("wait 4", "tap 540 1500");
+        Assert.True(gameplay.GameOn);
+    }
+
+    [Fact]
+    public void ALowerScoreShowsTheScoreAndTheOldBest()
+    {
+        Gameplay gameplay = Play.Game("--prefs", Play.Prefs("HighScore=40"));
+        Play.Do("tap 540 1500", "wait 11");
+        Assert.Equal("SCORE: " + gameplay.Points + " M / BEST: 40 M", Play.Shown("TextHighScore"));
+        Assert.Equal(40, PlayerPrefs.GetInt("HighScore"));
+    }
+}
