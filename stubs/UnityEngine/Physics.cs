@@ -36,7 +36,8 @@ namespace UnityEngine
             {
                 Bounds local = LocalBox;
                 Vector3 e = Vector3.Scale(local.extents, transform.lossyScale);
-                Quaternion r = transform.rotation;
+                // A character controller's capsule stays upright.
+                Quaternion r = this is CharacterController ? Quaternion.identity : transform.rotation;
                 Vector3 size = Abs(r * new Vector3(e.x, 0, 0)) + Abs(r * new Vector3(0, e.y, 0)) + Abs(r * new Vector3(0, 0, e.z));
                 return new Bounds(transform.TransformPoint(local.center), size * 2);
             }
@@ -79,9 +80,13 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return lastVelocity; } }
 
-        /// <summary>Moves without being blocked, and tells the scripts of every solid collider it touches.</summary>
+        /// <summary>
+        /// Moves without being blocked, and tells the scripts of every solid collider that it runs
+        /// into with this move.
+        /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
+            Bounds was = bounds;
             transform.position += motion;
             lastVelocity = motion / Time.deltaTime;
             Bounds me = bounds;
@@ -89,7 +94,7 @@ namespace UnityEngine
             {
                 if (other == this || other.isTrigger || !other.Live || other.transform.root == transform.root || !Physics.Touch(this, other)) continue;
                 Bounds box = other.bounds;
-                if (!Physics.Overlap(me, box)) continue;
+                if (!Physics.Overlap(me, box) || Physics.Overlap(was, box)) continue;
                 Vector3 point = new Vector3(Mathf.Clamp(me.center.x, box.min.x, box.max.x),
                     Mathf.Clamp(me.center.y, box.min.y, box.max.y), Mathf.Clamp(me.center.z, box.min.z, box.max.z));
                 Vector3 normal = (me.center - point).normalized;
