@@ -281,7 +281,8 @@ public static class Scenes
         FallToSurface[] fallingCharacters = new FallToSurface[characterNames.Length - 2];
         for (int i = 0; i < characterNames.Length; i++)
         {
-            ShopItem.IAPType iap = i < 2 ? ShopItem.IAPType.none : (ShopItem.IAPType)(i - 1);
+            // The IAP types follow location_tpb in the shop order of the characters.
+            ShopItem.IAPType iap = i < 2 ? ShopItem.IAPType.none : (ShopItem.IAPType)i;
             unlockables.ShopCharacters[i] = ShopItemPrefab(characterNames[i], iap);
             if (i > 0)
                 unlockables.Characters[i] = Fish(characterNames[i], iap);
