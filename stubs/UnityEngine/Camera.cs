@@ -72,11 +72,18 @@ namespace UnityEngine
         internal bool Sees(Bounds box)
         {
             Vector3 d = box.center - transform.position;
-            float margin = box.extents.magnitude;
-            float z = Vector3.Dot(d, transform.forward);
-            if (z + margin <= 0.3f) return false;
-            float h = HalfHeight(Math.Max(z, 0.3f));
-            return Math.Abs(Vector3.Dot(d, transform.up)) <= h + margin && Math.Abs(Vector3.Dot(d, transform.right)) <= h * aspect + margin;
+            float z = Vector3.Dot(d, transform.forward) + Reach(box, transform.forward);
+            if (z <= 0.3f) return false;
+            float h = HalfHeight(z);
+            return Math.Abs(Vector3.Dot(d, transform.up)) <= h + Reach(box, transform.up)
+                && Math.Abs(Vector3.Dot(d, transform.right)) <= h * aspect + Reach(box, transform.right);
+        }
+
+        /// <summary>How far the box reaches from its centre along a direction.</summary>
+        static float Reach(Bounds box, Vector3 axis)
+        {
+            Vector3 e = box.extents;
+            return Math.Abs(axis.x) * e.x + Math.Abs(axis.y) * e.y + Math.Abs(axis.z) * e.z;
         }
     }
 }

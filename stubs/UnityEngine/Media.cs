@@ -116,7 +116,7 @@ namespace UnityEngine
                     string[] lines = (text.text ?? "").Split('\n');
                     int longest = 0;
                     foreach (string line in lines) longest = Math.Max(longest, line.Length);
-                    size = Vector3.Scale(size, new Vector3(0.01f, lines.Length * text.characterSize * 10, longest * text.characterSize * 6));
+                    size = Vector3.Scale(size, new Vector3(0.01f, lines.Length * text.characterSize * 5, longest * text.characterSize * 3));
                 }
                 return new Bounds(transform.position, new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)));
             }
