@@ -1,6 +1,7 @@
 using StandIn;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class DiveTests
 {
@@ -28,6 +29,10 @@ public class DiveTests
         Assert.InRange(fish.Velocity().y, -17.51f, -16.5f);
         Assert.Equal(Mathf.FloorToInt(-fish.transform.position.y / 12).ToString(), Play.Shown("TextScore"));
         Assert.True(gameplay.Points >= 2);
+        // Things come into play at the spawner target, below the view.
+        float target = GameObject.Find("SpawnerTarget").transform.position.y;
+        Assert.Contains(Object.FindObjectsOfType<Jellyfish>(), j => j.InGame && j.transform.position.y < fish.transform.position.y - 5);
+        Assert.True(target < fish.transform.position.y - 10);
         Assert.Empty(Engine.Errors);
     }
 
@@ -91,6 +96,8 @@ public class DiveTests
         Assert.Contains("HighScore\t" + score, System.IO.File.ReadAllText(prefs));
         // A whole new fish swims in and dives again.
         Assert.NotSame(fish, Play.Fish);
+        Assert.Null(fish.GetComponentInChildren<Gear>());
+        Assert.NotNull(Play.Fish.GetComponentInChildren<Gear>());
         Play.Do("wait 4", "tap 540 1500");
         Assert.True(gameplay.GameOn);
     }

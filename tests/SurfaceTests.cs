@@ -53,9 +53,11 @@ public class SurfaceTests
     }
 
     [Fact]
-    public void CloudsBlowAcrossTheSkyAtTheSurfaceAndHideUnderwater()
+    public void CloudsBlowAtTheSurfaceAndHideUnderwaterWhereTheWaterPlaneFollows()
     {
         Play.Game();
+        WaterPlane water = Play.Find<WaterPlane>();
+        Assert.False(water.enabled);
         Cloud[] clouds = Play.Find<Weather>().GetComponentsInChildren<Cloud>();
         float[] before = clouds.Select(c => c.travelLerp).ToArray();
         Play.Do("wait 1");
@@ -65,5 +67,7 @@ public class SurfaceTests
         float[] underwater = clouds.Select(c => c.travelLerp).ToArray();
         Play.Do("wait 1");
         Assert.Equal(underwater, clouds.Select(c => c.travelLerp).ToArray());
+        Assert.True(water.enabled);
+        Assert.InRange(water.transform.position.y - Camera.main.transform.position.y, -0.5f, 0.5f);
     }
 }

@@ -21,11 +21,15 @@ public class TorpedoTests
         // On the fish's head, diving with no taps at the fastest speed.
         Assert.Equal(fish.transform.FindChild("head").position, torpedo.transform.position);
         Assert.InRange(fish.Velocity().y, -17.51f, -17.4f);
+        // Turbo air lasts twice as long: 5 a second.
+        float oxygen = fish.Oxygen;
+        Play.Do("wait 1");
+        Assert.Equal(oxygen - 5, fish.Oxygen, 1);
         SurfaceEffect wake = GameObject.Find("turboEffect").GetComponent<SurfaceEffect>();
         Assert.Equal(fish.transform.position, wake.transform.position);
         Assert.True(wake.mat.GetFloat(Shader.PropertyToID("_Op")) > 0);
         // Five seconds from reaching the head, a third of a second after the touch.
-        Play.Do("wait 4.7");
+        Play.Do("wait 3.7");
         Assert.True(fish.TurboDive);
         Play.Do("wait 0.1");
         Assert.False(fish.TurboDive);
