@@ -5,12 +5,6 @@ using Object = UnityEngine.Object;
 
 public class DiveTests
 {
-    static void Taps(int count)
-    {
-        for (int i = 0; i < count; i++)
-            Play.Do("tap 540 1500", "wait 0.2");
-    }
-
     [Fact]
     public void ATapDivesTapsSwimDownAndTheHudShowsTheDepth()
     {
@@ -22,7 +16,7 @@ public class DiveTests
         Play.Do("wait 1");
         Assert.Equal("DEPTH", Play.Shown("HudScoreTitle"));
         Assert.Null(Play.Shown("MenuScore"));
-        Taps(20);
+        Play.Taps(20);
         PlayerFish fish = Play.Fish;
         // Taps stack down to the clamp of 17.5 a second.
         Play.Do("tap 540 1500");
@@ -79,7 +73,7 @@ public class DiveTests
         string prefs = Play.Prefs();
         Gameplay gameplay = Play.Game("--prefs", prefs);
         Play.Do("tap 540 1500");
-        Taps(8);
+        Play.Taps(8);
         PlayerFish fish = Play.Fish;
         Assert.True(fish.Alive);
         Play.Do("wait 9");

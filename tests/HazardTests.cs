@@ -15,20 +15,17 @@ public class HazardTests
         return Play.Fish;
     }
 
-    static T Pooled<T>(System.Func<T, bool> pick) where T : Component
+    /// <summary>A free one from its pool, spawned at the place.</summary>
+    static T Spawn<T>(System.Func<T, bool> free, Vector3 at) where T : Component
     {
-        T hazard = Play.Find<LevelSpawner>().GetComponentsInChildren<T>(true).First(pick);
+        T hazard = Play.Find<LevelSpawner>().GetComponentsInChildren<T>(true).First(free);
         hazard.gameObject.SetActive(true);
+        hazard.transform.position = at;
+        hazard.SendMessage("Spawn");
         return hazard;
     }
 
-    static Jellyfish Jelly(bool harmless, Vector3 at)
-    {
-        Jellyfish jelly = Pooled<Jellyfish>(j => j.Harmless == harmless && !j.InGame);
-        jelly.transform.position = at;
-        jelly.Spawn();
-        return jelly;
-    }
+    static Jellyfish Jelly(bool harmless, Vector3 at) { return Spawn<Jellyfish>(j => j.Harmless == harmless && !j.InGame, at); }
 
     static PlayerFish Invincible()
     {
@@ -77,9 +74,7 @@ public class HazardTests
     {
         PlayerFish fish = Diving();
         Vector3 at = fish.transform.position;
-        Eel eel = Pooled<Eel>(e => !e.InGame);
-        eel.transform.position = at;
-        eel.Spawn();
+        Eel eel = Spawn<Eel>(e => !e.InGame, at);
         Play.Do("wait 0.05");
         Assert.False(fish.Alive);
         Assert.True(fish.Oxygen <= 20);
@@ -98,10 +93,7 @@ public class HazardTests
     public void APufferBurstsKillsTheFishAndPushesItAway()
     {
         PlayerFish fish = Diving();
-        Puffer puffer = Pooled<Puffer>(p => !p.InGame);
-        Vector3 at = fish.transform.position + Vector3.forward * 0.5f;
-        puffer.transform.position = at;
-        puffer.Spawn();
+        Puffer puffer = Spawn<Puffer>(p => !p.InGame, fish.transform.position + Vector3.forward * 0.5f);
         Play.Do("wait 0.05");
         Assert.False(fish.Alive);
         Assert.True(fish.Oxygen <= 20);
@@ -118,10 +110,8 @@ public class HazardTests
     {
         PlayerFish fish = Diving();
         // Facing +z, its sensor six ahead, raised with the dive speed.
-        Snakefish snake = Pooled<Snakefish>(s => !s.InGame);
+        Snakefish snake = Spawn<Snakefish>(s => !s.InGame, fish.transform.position + new Vector3(0, -0.2f * fish.DivingSpeed(), -6));
         snake.transform.localEulerAngles = Vector3.zero;
-        snake.transform.position = fish.transform.position + new Vector3(0, -0.2f * fish.DivingSpeed(), -6);
-        snake.Spawn();
         Play.Do("wait 0.1");
         Assert.True(snake.transform.FindChild("head/Mouth").gameObject.activeSelf);
         Assert.False(fish.Alive);
@@ -129,10 +119,8 @@ public class HazardTests
         Assert.True(fish.Oxygen <= 25);
 
         fish = Diving();
-        snake = Pooled<Snakefish>(s => !s.InGame);
+        snake = Spawn<Snakefish>(s => !s.InGame, fish.transform.position + new Vector3(0, 3, -6));
         snake.transform.localEulerAngles = Vector3.zero;
-        snake.transform.position = fish.transform.position + new Vector3(0, 3, -6);
-        snake.Spawn();
         float z = snake.transform.position.z;
         Play.Do("wait 0.2");
         Assert.True(snake.transform.position.z < z - 2);
@@ -146,12 +134,8 @@ public class HazardTests
         Vector3 at = fish.transform.position;
         Jellyfish red = Jelly(false, at + Vector3.up * 0.9f);
         Jellyfish blue = Jelly(true, at + Vector3.forward * 0.8f);
-        Eel eel = Pooled<Eel>(e => !e.InGame);
-        eel.transform.position = at;
-        eel.Spawn();
-        Puffer puffer = Pooled<Puffer>(p => !p.InGame);
-        puffer.transform.position = at;
-        puffer.Spawn();
+        Eel eel = Spawn<Eel>(e => !e.InGame, at);
+        Puffer puffer = Spawn<Puffer>(p => !p.InGame, at);
         JellySplash splash = Play.Find<JellySplash>();
         Play.Do("wait 0.05");
         Assert.True(fish.Alive);
@@ -173,15 +157,9 @@ public class HazardTests
         PlayerFish fish = Diving();
         Vector3 above = fish.transform.position + Vector3.up * 20;
         Jellyfish jelly = Jelly(true, above);
-        Eel eel = Pooled<Eel>(e => !e.InGame);
-        eel.transform.position = above;
-        eel.Spawn();
-        Snakefish snake = Pooled<Snakefish>(s => !s.InGame);
-        snake.transform.position = above;
-        snake.Spawn();
-        Puffer puffer = Pooled<Puffer>(p => !p.InGame);
-        puffer.transform.position = above;
-        puffer.Spawn();
+        Eel eel = Spawn<Eel>(e => !e.InGame, above);
+        Snakefish snake = Spawn<Snakefish>(s => !s.InGame, above);
+        Puffer puffer = Spawn<Puffer>(p => !p.InGame, above);
         Play.Do("wait 0.05");
         Assert.False(jelly.InGame || eel.InGame || snake.InGame || puffer.InGame);
         Assert.Equal(90, jelly.transform.position.z);

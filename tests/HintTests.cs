@@ -7,8 +7,7 @@ public class HintTests
     static void Round(Gameplay gameplay, int taps)
     {
         Play.Do("tap 540 1500");
-        for (int i = 0; i < taps; i++)
-            Play.Do("tap 540 1500", "wait 0.2");
+        Play.Taps(taps);
         while (!gameplay.AtSurface)
             Play.Do("wait 0.5");
         Play.Do("wait 1.2");

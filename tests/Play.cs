@@ -44,6 +44,13 @@ static class Play
             Host.Execute(command);
     }
 
+    /// <summary>Taps in open water, one every 0.2 s.</summary>
+    public static void Taps(int count)
+    {
+        for (int i = 0; i < count; i++)
+            Do("tap 540 1500", "wait 0.2");
+    }
+
     /// <summary>What the command printed.</summary>
     public static List<string> Printed(string command)
     {

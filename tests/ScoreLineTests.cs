@@ -6,12 +6,6 @@ using Object = UnityEngine.Object;
 
 public class ScoreLineTests
 {
-    static void Taps(int count)
-    {
-        for (int i = 0; i < count; i++)
-            Play.Do("tap 540 1500", "wait 0.2");
-    }
-
     [Fact]
     public void WithoutAPlayerTheBestIsOneLineNamedYourBest()
     {
@@ -58,10 +52,10 @@ public class ScoreLineTests
         PlayerFish fish = Play.Fish;
         Play.Do("tap 540 1500");
         while (fish.transform.position.y > line.transform.position.y + ScoreLine.Margin - 1)
-            Taps(1);
+            Play.Taps(1);
         Assert.True(mat.GetFloat(Shader.PropertyToID("_Stretch")) < 0);
         Assert.True(line.GetComponent<Renderer>().enabled);
-        Taps(2);
+        Play.Taps(2);
         Assert.False(line.GetComponent<Renderer>().enabled);
         Assert.Equal(1, PlayerPrefs.GetInt("Pwn"));
         Play.Do("wait 1.3");

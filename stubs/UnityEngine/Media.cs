@@ -162,7 +162,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public float panStereo;
-        public bool loop;
         [NonSerialized] bool playing;
         [NonSerialized] public readonly List<AudioClip> OneShots = new List<AudioClip>();
 
@@ -194,10 +193,8 @@ namespace UnityEngine
 
         public static int StringToHash(string name) { return name.GetHashCode(); }
         public void SetTrigger(int id) { Triggers.Add(id); }
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetBool(int id, bool value) { Parameters[id] = value; }
         public void SetFloat(int id, float value) { Parameters[id] = value; }
-        public bool GetBool(int id) { object v; return Parameters.TryGetValue(id, out v) && v is bool && (bool)v; }
         public void Play(int stateNameHash, int layer, float normalizedTime) { State = stateNameHash; }
     }
 

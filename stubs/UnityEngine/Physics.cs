@@ -101,7 +101,7 @@ namespace UnityEngine
                 if (normal == Vector3.zero) normal = (me.center - box.center).normalized;
                 ControllerColliderHit hit = new ControllerColliderHit
                 {
-                    collider = other, controller = this, point = point, normal = normal, moveDirection = motion.normalized
+                    collider = other, point = point, normal = normal, moveDirection = motion.normalized
                 };
                 Physics.Send(gameObject, "OnControllerColliderHit", hit);
             }
@@ -111,10 +111,8 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public CharacterController controller;
         public Collider collider;
         public Vector3 point, normal, moveDirection;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public class Rigidbody : Component
@@ -135,7 +133,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics

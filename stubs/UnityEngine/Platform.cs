@@ -80,7 +80,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print(Convert.ToString(message, CultureInfo.InvariantCulture)); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
     }
 

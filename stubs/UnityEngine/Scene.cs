@@ -210,8 +210,6 @@ namespace UnityEngine
             if (wait != null) c.until = Time.time + wait.seconds;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
-
         static void RunCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())

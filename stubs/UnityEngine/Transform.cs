@@ -90,8 +90,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>Finds a child by name or by a path of names separated by '/'.</summary>
         public Transform FindChild(string path)
@@ -107,7 +105,6 @@ namespace UnityEngine
             }
             return current;
         }
-        public Transform Find(string path) { return FindChild(path); }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
