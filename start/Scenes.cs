@@ -776,10 +776,9 @@ public static class Scenes
 
     static void BuildLanguageButtons(Transform parent)
     {
-        GameObject group = Make("LanguageButtons", parent);
         for (int i = 0; i < languages.Length; i++)
         {
-            ButtonFlash flash = Button("Language" + i, group.transform, new Vector3(0, 2 - i / 2 * 0.6f, i % 2 * 1.4f - 0.7f), i, ButtonFlash.Reciever.Self);
+            ButtonFlash flash = Button("Language" + i, parent, new Vector3(0, 2 - i / 2 * 0.6f, i % 2 * 1.4f - 0.7f), i, ButtonFlash.Reciever.Self);
             flash.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.4f, 1.2f);
             flash.MyType = ButtonFlash.ButtonType.Select;
             TextMesh name = Text("lang", flash.transform, Vector3.zero, languageNames[i]);
