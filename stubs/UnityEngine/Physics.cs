@@ -213,9 +213,9 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
+            foreach (Rigidbody r in Scene.rigidbodies)
             {
-                if (r.isKinematic) continue;
+                if (r.isKinematic || !r.gameObject.activeInHierarchy) continue;
                 if (r.useGravity) r.velocity += gravity * dt;
                 if (r.drag > 0) r.velocity *= 1f / (1f + r.drag * dt);
                 r.transform.position += r.velocity * dt;

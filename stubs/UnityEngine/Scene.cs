@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Collider> colliders = new List<Collider>();
         internal static List<Camera> cameras = new List<Camera>();
+        internal static List<Rigidbody> rigidbodies = new List<Rigidbody>();
         internal static bool building;
         internal static int frame;
 
@@ -36,6 +37,7 @@ namespace UnityEngine
             behaviours.Clear();
             colliders.Clear();
             cameras.Clear();
+            rigidbodies.Clear();
             coroutines.Clear();
             invokes.Clear();
             doomed.Clear();
@@ -59,6 +61,7 @@ namespace UnityEngine
             if (c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);
             if (c is Collider) colliders.Add((Collider)c);
             if (c is Camera) cameras.Add((Camera)c);
+            if (c is Rigidbody) rigidbodies.Add((Rigidbody)c);
         }
 
         /// <summary>Takes a built hierarchy out of the scene: it becomes an asset (a prefab).</summary>
@@ -70,11 +73,7 @@ namespace UnityEngine
                 go.asset = true;
                 objects.Remove(go);
                 foreach (Component c in go.components)
-                {
-                    if (c is MonoBehaviour) behaviours.Remove((MonoBehaviour)c);
-                    if (c is Collider) colliders.Remove((Collider)c);
-                    if (c is Camera) cameras.Remove((Camera)c);
-                }
+                    Forget(c);
             }
         }
 
@@ -152,8 +151,6 @@ namespace UnityEngine
             else
                 coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
         }
-
-        internal static void ParentChanged(Transform t) { }
 
         internal static void SendMessage(GameObject go, string name, object value, bool hasValue)
         {
@@ -284,6 +281,7 @@ namespace UnityEngine
             }
             if (c is Collider) colliders.Remove((Collider)c);
             if (c is Camera) cameras.Remove((Camera)c);
+            if (c is Rigidbody) rigidbodies.Remove((Rigidbody)c);
         }
 
         static void RunDestroys()
@@ -345,16 +343,20 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = Copy(source, null, map);
             copy.name = source.name + "(Clone)";
-            copy.transform.position = source.transform.position;
-            copy.transform.rotation = source.transform.rotation;
-            if (source.transform.eulerHint != null && source.transform.parentTransform == null)
-                copy.transform.eulerHint = source.transform.eulerHint;
+            // The copy has no parent: a child's copy keeps the child's place in the world.
+            if (source.transform.parentTransform != null)
+            {
+                copy.transform.position = source.transform.position;
+                copy.transform.rotation = source.transform.rotation;
+            }
             foreach (KeyValuePair<Object, Object> pair in map)
+            {
                 if (pair.Key is Component && !(pair.Key is Transform))
+                {
                     CopyFields(pair.Key, pair.Value, map);
-            foreach (KeyValuePair<Object, Object> pair in map)
-                if (pair.Key is Component && !(pair.Key is Transform))
                     Track((Component)pair.Value);
+                }
+            }
             AwakeTree(copy);
             return map[original];
         }

@@ -86,7 +86,6 @@ namespace UnityEngine
                 Vector3 p = newParent == null ? Vector3.one : newParent.lossyScale;
                 scale = new Vector3(p.x == 0 ? lossy.x : lossy.x / p.x, p.y == 0 ? lossy.y : lossy.y / p.y, p.z == 0 ? lossy.z : lossy.z / p.z);
             }
-            Scene.ParentChanged(this);
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
