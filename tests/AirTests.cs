@@ -40,9 +40,7 @@ public class AirTests
         Play.Game();
         Play.Do("tap 540 1500", "wait 2");
         PlayerFish fish = Play.Fish;
-        Tank tank = Play.Find<Tank>();
-        tank.Spawn();
-        tank.transform.position = fish.transform.position;
+        Tank tank = Play.Spawn(Play.Find<Tank>(), fish.transform.position);
         Play.Do("wait 0.1");
         Assert.True(tank.Active);
         Assert.True(fish.Inhale);

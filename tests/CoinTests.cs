@@ -9,8 +9,7 @@ public class CoinTests
 {
     static void Take(Coin coin, PlayerFish fish)
     {
-        coin.transform.position = fish.transform.position;
-        coin.Spawn();
+        Play.Spawn(coin, fish.transform.position);
         Play.Do("wait 0.05");
     }
 

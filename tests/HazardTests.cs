@@ -18,11 +18,7 @@ public class HazardTests
     /// <summary>A free one from its pool, spawned at the place.</summary>
     static T Spawn<T>(System.Func<T, bool> free, Vector3 at) where T : Component
     {
-        T hazard = Play.Find<LevelSpawner>().GetComponentsInChildren<T>(true).First(free);
-        hazard.gameObject.SetActive(true);
-        hazard.transform.position = at;
-        hazard.SendMessage("Spawn");
-        return hazard;
+        return Play.Spawn(Play.Find<LevelSpawner>().GetComponentsInChildren<T>(true).First(free), at);
     }
 
     static Jellyfish Jelly(bool harmless, Vector3 at) { return Spawn<Jellyfish>(j => j.Harmless == harmless && !j.InGame, at); }
@@ -30,9 +26,7 @@ public class HazardTests
     static PlayerFish Invincible()
     {
         PlayerFish fish = Diving();
-        Torpedo torpedo = Play.Find<Torpedo>();
-        torpedo.Spawn();
-        torpedo.transform.position = fish.transform.position;
+        Play.Spawn(Play.Find<Torpedo>(), fish.transform.position);
         Play.Do("wait 0.5");
         Assert.True(fish.Invincible);
         return fish;

@@ -44,6 +44,15 @@ static class Play
             Host.Execute(command);
     }
 
+    /// <summary>Brings a pickup or hazard into play at the place, as the spawner does in the fish's path.</summary>
+    public static T Spawn<T>(T thing, Vector3 at) where T : Component
+    {
+        thing.gameObject.SetActive(true);
+        thing.transform.position = at;
+        thing.SendMessage("Spawn");
+        return thing;
+    }
+
     /// <summary>Taps in open water, one every 0.2 s.</summary>
     public static void Taps(int count)
     {

@@ -10,9 +10,7 @@ public class TorpedoTests
         Gameplay gameplay = Play.Game();
         Play.Do("tap 540 1500", "wait 0.5");
         PlayerFish fish = Play.Fish;
-        Torpedo torpedo = Play.Find<Torpedo>();
-        torpedo.Spawn();
-        torpedo.transform.position = fish.transform.position;
+        Torpedo torpedo = Play.Spawn(Play.Find<Torpedo>(), fish.transform.position);
         Play.Do("wait 0.1");
         Assert.True(fish.TurboDive);
         Assert.True(fish.Invincible);
