@@ -40,12 +40,13 @@ public class Level0 : MonoBehaviour
 		
 		if (PlayerPrefs.GetInt(UseGC) != 0) {
 			Social.localUser.Authenticate (ProcessAuthentication);
+		} else {
+			triedToAuthenticate = true;
 		}
 	}
 	
 	private void Update() {
-		// Waits for both a finished sign-in attempt and at least six seconds of play time. If
-		// sign-in is off, this never becomes true and the scene stays put.
+		// Waits for both a finished sign-in attempt and at least six seconds of play time.
 		if (triedToAuthenticate && (Time.time > timer)) {
 			// Cleared first so the load is only started once.
 			triedToAuthenticate = false; // Hack to avoid infinite loading

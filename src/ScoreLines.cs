@@ -40,6 +40,7 @@ public class ScoreLines : MonoBehaviour
 
         for (int i = 0; i < OldLines.Length; i++)
         {
+            OldLines[i].gameObject.SetActive(false);
             Destroy(OldLines[i].gameObject);
         }
     }

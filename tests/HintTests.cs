@@ -6,6 +6,8 @@ public class HintTests
 {
     static void Round(Gameplay gameplay, int taps)
     {
+        while (!gameplay.ReadyToPlay)
+            Play.Do("wait 0.5");
         Play.Do("tap 540 1500");
         Play.Taps(taps);
         while (!gameplay.AtSurface)
@@ -55,6 +57,17 @@ public class HintTests
         Engine.Load(1);
         Play.Do("wait 3.2");
         Assert.Equal(2, Play.Find<ScoreLines>().NrOfLines);
+        Assert.Equal("Dive past 20 m / to beat BOB!", Play.Shown("Text"));
+    }
+
+    [Fact]
+    public void AfterARoundTheBubbleNamesTheNextFriendAgain()
+    {
+        Gameplay gameplay = Play.Game("--player", "Ann", "--friend", "Bob=20", "--friend", "Cid=35", "--prefs", Play.Prefs("HighScore=10"));
+        Assert.Equal("Dive past 20 m / to beat BOB!", Play.Shown("Text"));
+        Round(gameplay, 0);
+        // The first round's hint is the video prompt; the next one is the friend's again.
+        Round(gameplay, 0);
         Assert.Equal("Dive past 20 m / to beat BOB!", Play.Shown("Text"));
     }
 }

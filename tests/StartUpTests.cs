@@ -18,6 +18,19 @@ public class StartUpTests
     }
 
     [Fact]
+    public void ASecondStartWithoutSignInStillLoadsTheGame()
+    {
+        string prefs = System.IO.Path.GetTempFileName();
+        Play.Open("--prefs", prefs);
+        Play.Do("wait 7");
+        UnityEngine.PlayerPrefs.Save();
+        Play.Open("--prefs", prefs);
+        Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("UseGC", 1));
+        Play.Do("wait 6.6");
+        Assert.Equal(1, Engine.Level);
+    }
+
+    [Fact]
     public void EmptyStartLoadsTheGameAtOnce()
     {
         Play.Open("--empty-start");
