@@ -127,6 +127,14 @@ public static class Scenes
         return Add<Eye>(go);
     }
 
+    /// <summary>Swaps the renderer's own material for a dive one as a dive starts, and back.</summary>
+    static void Swapper(GameObject go)
+    {
+        DiveMaterialSwapper swapper = Add<DiveMaterialSwapper>(go);
+        swapper.SurfaceMat = new[] { go.GetComponent<Renderer>().sharedMaterial };
+        swapper.DiveMat = new[] { new Material { name = go.name + "Dive" } };
+    }
+
     static T Prefab<T>(T root) where T : Object { return Engine.Asset(root); }
 
     // Scene 0: the start-up scene.
@@ -159,7 +167,10 @@ public static class Scenes
         Make("DeathPose1", null).transform.rotation = Quaternion.Euler(0, 0, 160);
         Make("DeathPose2", null).transform.rotation = Quaternion.Euler(0, 180, 160);
         PlayerColor colors = Add<PlayerColor>(Make("PlayerColor", null));
-        colors.PlayerColors = new[] { Color.white, new Color(1, 0.5f, 0) };
+        // One body colour for each character shop item.
+        colors.PlayerColors = new Color[characterNames.Length];
+        for (int i = 0; i < characterNames.Length; i++)
+            colors.PlayerColors[i] = new Color(1, 1 - i / 12f, i / 12f);
         colors.MaskColors = new[] { Color.white, Color.black };
 
         // The camera rig: the rig follows the fish down and tilts, the camera travels to the menus.
@@ -181,7 +192,9 @@ public static class Scenes
         surfaceEffect.ResurfaceClip = Clip("Resurface");
         Particles("DiveBubbles", cam.transform);
         Particles("DiveBokehBubbles", cam.transform);
-        Add<DiveObjectToggle>(Shape("SkyDome", cam.transform, new Vector3(0, 0, 30))).PreDiveObject = true;
+        GameObject skyDome = Shape("SkyDome", cam.transform, new Vector3(0, 0, 30));
+        Add<DiveObjectToggle>(skyDome).PreDiveObject = true;
+        Add<ScaleToCamera>(skyDome);
         Add<DiveObjectToggle>(Shape("UnderwaterFog", cam.transform, new Vector3(0, 0, 29))).PreDiveObject = false;
         Make("SpawnerTarget", rig.transform, new Vector3(-10, -14, 0));
         Particles("LevelBubbles", rig.transform);
@@ -222,6 +235,11 @@ public static class Scenes
         Add<SurfaceEffect>(turbo).Turbo = true;
         Add<DiveEffect>(Particles("DiveEffect", null).gameObject);
         Add<Surface>(Make("Surface", null));
+        GameObject water = Shape("WaterSurface", null, new Vector3(-2, 0, 0));
+        Add<ShaderTime>(water);
+        Add<LockOnSurface>(water);
+        Add<ShaderTime>(Make("PlayerWaves", null)).PlayerWaves = true;
+        Add<ShaderWarmup>(Make("ShaderWarmup", null)).Vars = new ShaderVariantCollection();
         GameObject electroObject = Make("Electrocution", null, new Vector3(0, 0, 60));
         Particles("DissolveParticles", electroObject.transform);
         foreach (string part in new[] { "skin", "skeleton", "face" })
@@ -283,7 +301,7 @@ public static class Scenes
         {
             // The IAP types follow location_tpb in the shop order of the characters.
             ShopItem.IAPType iap = i < 2 ? ShopItem.IAPType.none : (ShopItem.IAPType)i;
-            unlockables.ShopCharacters[i] = ShopItemPrefab(characterNames[i], iap);
+            unlockables.ShopCharacters[i] = ShopItemPrefab(characterNames[i], iap, i);
             if (i > 0)
                 unlockables.Characters[i] = Fish(characterNames[i], iap);
             if (i > 1)
@@ -509,10 +527,12 @@ public static class Scenes
         return prompt;
     }
 
-    static ShopItem ShopItemPrefab(string name, ShopItem.IAPType iap)
+    static ShopItem ShopItemPrefab(string name, ShopItem.IAPType iap, int colorIndex = -1)
     {
         GameObject go = Shape(name, null, Vector3.zero);
         Add<Animator>(go);
+        if (colorIndex >= 0)
+            Add<AssignColors>(go).ColorIndex = colorIndex;
         ShopItem item = Add<ShopItem>(go);
         item.ThisIAP = iap;
         return Prefab(item);
@@ -532,7 +552,7 @@ public static class Scenes
         Transform head = Make("head", go.transform, new Vector3(0, 0.2f, 0.4f)).transform;
         Make("TankTarget", head);
         Particles("ScreamBubbles", head);
-        Shape("playerMesh", go.transform, Vector3.zero);
+        Swapper(Shape("playerMesh", go.transform, Vector3.zero));
         Eyes(go.transform, true);
         Transform inhalator = Make("Inhalator", go.transform, new Vector3(0, 0, 0.5f)).transform;
         Particles("SnorkelBubbles", inhalator);
@@ -575,7 +595,9 @@ public static class Scenes
 
     static FallToSurface FallingLocation(string name, ShopItem.IAPType iap)
     {
-        return Prefab(Falling(Shape(name, null, Vector3.zero), iap));
+        GameObject go = Shape(name, null, Vector3.zero);
+        Swapper(go);
+        return Prefab(Falling(go, iap));
     }
 
     static FallToSurface FallingCoin()
@@ -620,6 +642,7 @@ public static class Scenes
         // Placed below the spawner target (y -14): they scroll up through the view as the fish dives.
         BackgroundObject rock = Add<BackgroundObject>(Shape("Rock", go.transform, new Vector3(-6, -20, -5)));
         rock.Flippable = true;
+        Swapper(rock.gameObject);
         Add<BackgroundObject>(Shape("Kelp", go.transform, new Vector3(-6, -20, 4))).Vertical = true;
         Add<DiveObjectToggle>(Shape("Beach", go.transform, new Vector3(-15, 0, 0))).PreDiveObject = true;
         Add<DiveObjectToggle>(Shape("Seafloor", go.transform, new Vector3(-15, -30, 0))).PreDiveObject = false;
@@ -765,6 +788,8 @@ public static class Scenes
                 text.GetComponent<LanguageItem>().ComplexTextController = text.transform;
                 Add<InstructionCoins>(text.gameObject);
             }
+            if (texts[i] == LanguageItem.Message.instructionPickups)
+                Add<InstructionItem>(Shape("PickupItem", page.transform, new Vector3(0, -1, 0))).Spin = new Vector3(0, 90, 0);
             GameObject dot = Shape("Indicator" + i, indicators, new Vector3(0, 0, -1.25f + i * 0.5f));
             ButtonFlash indicator = Add<ButtonFlash>(dot);
             indicator.MyType = ButtonFlash.ButtonType.Select;
@@ -816,6 +841,7 @@ public static class Scenes
         GameObject buttons = Make("TrailerButtons", cam.transform, new Vector3(2, 3.5f, 6));
         Button("TrailerButton0", buttons.transform, Vector3.zero, 0, ButtonFlash.Reciever.Other, cam.transform);
         Button("TrailerButton1", buttons.transform, new Vector3(0.5f, 0, 0), 1, ButtonFlash.Reciever.Other, cam.transform);
+        Add<EditorArt>(Shape("EditorArt", null, new Vector3(-2, 2, 0)));
         GameObject sounds = Make("PlayAllSounds", null);
         Audio(sounds);
         Add<PlayAllSounds>(sounds).sounds = new[] { Clip("Dive"), Clip("Resurface"), Clip("Splash"), Clip("Bite") };

@@ -31,6 +31,27 @@ public class DiveTests
     }
 
     [Fact]
+    public void ADiveSwapsTheArtToDiveMaterialsAndTheShopItemsCarryTheirColours()
+    {
+        Gameplay gameplay = Play.Game();
+        Renderer rock = gameplay.CurrentLocation.transform.FindChild("Rock").GetComponent<Renderer>();
+        Renderer mesh = Play.Fish.transform.FindChild("playerMesh").GetComponent<Renderer>();
+        Play.Do("tap 540 1500");
+        Assert.Equal("RockDive", rock.sharedMaterial.name);
+        Assert.Equal("playerMeshDive", mesh.sharedMaterial.name);
+        while (!gameplay.AtSurface)
+            Play.Do("wait 0.5");
+        Assert.Equal("Rock", rock.sharedMaterial.name);
+        Assert.Equal("playerMesh", Play.Fish.transform.FindChild("playerMesh").GetComponent<Renderer>().sharedMaterial.name);
+        Play.Do("press CharacterIcon", "wait 3");
+        Color[] colors = Play.Find<PlayerColor>().PlayerColors;
+        AssignColors[] items = GameObject.Find("CharacterShop").GetComponentsInChildren<AssignColors>();
+        Assert.Equal(colors.Length, items.Length);
+        foreach (AssignColors item in items)
+            Assert.Equal(colors[item.ColorIndex], item.GetComponent<Renderer>().material.color);
+    }
+
+    [Fact]
     public void ATapOnAnIconOpensItAndStartsNoDive()
     {
         Gameplay gameplay = Play.Game("--player", "Ann");
