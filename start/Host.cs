@@ -43,7 +43,12 @@ public static class Host
                 case "--prefs": Engine.LoadPrefs(args[++i]); break;
                 case "--seed": Engine.Seed(int.Parse(args[++i])); break;
                 case "--language": Device.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i], true); break;
-                case "--player": Services.Player = args[++i]; break;
+                case "--player":
+                    string[] player = args[++i].Split('=');
+                    Services.Player = player[0];
+                    if (player.Length > 1)
+                        Services.Scores[APGameCenterManager.leaderboardID] = new Dictionary<string, long> { { player[0], long.Parse(player[1]) } };
+                    break;
                 case "--friend":
                     string[] friend = args[++i].Split('=');
                     Services.FriendScores[friend[0]] = long.Parse(friend[1]);
@@ -95,6 +100,16 @@ public static class Host
                     Renderer renderer = go.GetComponent<Renderer>();
                     if (text != null && renderer != null && renderer.isVisible && !string.IsNullOrEmpty(text.text))
                         Engine.Print(go.name + ": " + text.text.Replace("\n", " / "));
+                }
+                break;
+            case "look":
+                foreach (GameObject go in Engine.Objects)
+                {
+                    Renderer renderer = go.GetComponent<Renderer>();
+                    if (renderer == null || !renderer.isVisible || go.GetComponent<TextMesh>() != null) continue;
+                    Transform parent = go.transform.parent;
+                    Vector3 at = go.transform.position;
+                    Engine.Print(string.Format(CultureInfo.InvariantCulture, "look: {0}{1} {2:F1} {3:F1} {4:F1}", parent != null ? parent.name + "/" : "", go.name, at.x, at.y, at.z));
                 }
                 break;
             case "prefs":

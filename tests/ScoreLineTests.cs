@@ -30,17 +30,11 @@ public class ScoreLineTests
     [Fact]
     public void TheLocalAndTheServiceBestAreKeptInStep()
     {
-        Play.Game("--player", "Ann", "--prefs", Play.Prefs("HighScore=10"));
-        Play.Find<APGameCenterManager>().ReportScore(30);
-        Play.Do("wait 0.1");
-        Engine.Load(1);
-        Play.Do("wait 3");
+        Play.Game("--player", "Ann=30", "--prefs", Play.Prefs("HighScore=12"));
         Assert.Equal(30, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal("30", Play.Shown("MenuScore"));
-        PlayerPrefs.SetInt("HighScore", 40);
-        Engine.Load(1);
-        Play.Do("wait 1");
-        Assert.True(Play.Logged("Local High Score :40 > Server High Score: 30, Reported local score to server"));
+        Play.Game("--player", "Ann=5", "--prefs", Play.Prefs("HighScore=12"));
+        Assert.True(Play.Logged("Local High Score :12 > Server High Score: 5, Reported local score to server"));
     }
 
     [Fact]

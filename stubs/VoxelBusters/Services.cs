@@ -13,7 +13,8 @@ namespace StandIn
 		public static Dictionary<string, long> FriendScores = new Dictionary<string, long>();
 
 		internal static string SignedIn;
-		internal static readonly Dictionary<string, Dictionary<string, long>> Scores = new Dictionary<string, Dictionary<string, long>>();
+		/// <summary>Leaderboard id -> player -> best kept on the service (the start's --player NAME=SCORE on High Score).</summary>
+		public static readonly Dictionary<string, Dictionary<string, long>> Scores = new Dictionary<string, Dictionary<string, long>>();
 		internal static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
 		internal static readonly HashSet<string> Paid = new HashSet<string>();
 		internal static readonly List<(string[] Buttons, UI.AlertDialogCompletion Done)> Dialogs = new List<(string[], UI.AlertDialogCompletion)>();
