@@ -87,11 +87,10 @@ public class APGameCenterManager : MonoBehaviour
 	}
 
 	public void ReportAchievementPwn () {
-		// The PlayerPrefs flag is set right after the report call returns, without waiting for the
-		// callback, so a failed report is never retried.
+		// ReportAchievement sets the PlayerPrefs flag once the report succeeds, so a failed report
+		// is tried again.
 		if (PlayerPrefs.GetInt (achievementPwn) != 1) {
 			ReportAchievement (achievementPwn, 1, false);
-			PlayerPrefs.SetInt (achievementPwn, 1);
 		}
 	}
 
@@ -99,7 +98,6 @@ public class APGameCenterManager : MonoBehaviour
 		// Needs both 200 or more stored coins and no earlier unlock.
 		if (PlayerPrefs.GetInt (coinPrefs) >= 200 && PlayerPrefs.GetInt (achievementHighRoller) != 1) {
 			ReportAchievement (achievementHighRoller, 1, false);
-			PlayerPrefs.SetInt (achievementHighRoller, 1);
 		}
 	}
 
@@ -132,7 +130,6 @@ public class APGameCenterManager : MonoBehaviour
 		// Unlocks on the tenth coin of one dive; StartDive resets the count.
 		if (coinsThisRound >= 10 && PlayerPrefs.GetInt (achievementGoldFish) != 1) {
 			ReportAchievement (achievementGoldFish, 1, false);
-			PlayerPrefs.SetInt (achievementGoldFish, 1);
 		}
 	}
 
@@ -182,7 +179,7 @@ public class APGameCenterManager : MonoBehaviour
 
 	/// <summary>
 	/// For non-incremental reports the service is always sent 1 whatever points holds, while the
-	/// log still prints points.
+	/// log still prints points. A successful one sets the achievement's PlayerPrefs flag to 1.
 	/// </summary>
 	public void ReportAchievement(string id, int points, bool incremental)
 	{
@@ -199,6 +196,8 @@ public class APGameCenterManager : MonoBehaviour
 				 
 			if (success)
 			{
+				if (!incremental)
+					PlayerPrefs.SetInt(id, 1);
 				Debug.Log("Successfully reported points="+points
 				          +" to achievement with ID="+ id + ".");
 			}

@@ -230,6 +230,7 @@ public class CommunicationManager : MonoBehaviour {
     }
 
     void BeatScoreCom() {
+        CancelAll();
         celebrationShown = true;
         currentBubble = Instantiate(Bubble) as SpeachBubble;
         currentBubble.Speak(PlayerPrefs.GetString(bubbleNewBest), bubbleTime, unlockables.CurrentCharacter.transform);

@@ -140,7 +140,8 @@ public class Eel : MonoBehaviour {
                 CancelInvoke();
                 ShowElectro(fieldTimer);
                 player.Die(true, false, 20f);
-                freeze = true;
+                // Only a shown field schedules the DisableField that ends the freeze.
+                freeze = rend.isVisible;
             }
         }
     }

@@ -47,7 +47,7 @@ public class FallToSurface : MonoBehaviour
     {
         if (fall)
         {
-            if (transform.position.y > gameplay.SurfaceHeight && fallSpeed < MaxDownSpeed)
+            if (transform.position.y > gameplay.SurfaceHeight && fallSpeed <= MaxDownSpeed)
             {
                 fallSpeed += Time.smoothDeltaTime * Gravity;
                 if (fallSpeed > MaxDownSpeed) fallSpeed = MaxDownSpeed;

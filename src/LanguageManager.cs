@@ -130,13 +130,15 @@ public class LanguageManager : MonoBehaviour {
 	}
 
 	private void AdjustText(LanguageButton button){
-		CurrentTextOffset = button.FontOffset;
-		// A zero offset skips the loop, so texts are only moved when a language asks for it.
+		// Texts are moved by the change from the last language's offset, so switching back puts
+		// them back; no change skips the loop.
+		CurrentTextOffset = button.FontOffset - CurrentTextOffset;
 		if (CurrentTextOffset != 0f) {
 			for (int i = 0; i < allText.Length; i++) {
 				TextPush(allText[i]);
 			}
 		}
+		CurrentTextOffset = button.FontOffset;
 	}
 
 	public void TextPush(TextMesh text){

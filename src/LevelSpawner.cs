@@ -274,18 +274,18 @@ public class LevelSpawner : MonoBehaviour {
 		}
 
 		// If the pick's next pooled item is busy, the later checks are tried, though they fail
-		// unless chance also lies in their range.
+		// unless chance also lies in their range and their type is available at this level.
 		if (chance < blueChance && !blueJellys[blueJellyCounter].InGame) {
 			SpawnBlueJelly();
-		} else if (chance < (blueChance + redChance) && !redJellys[redJellyCounter].InGame) {
+		} else if (chance < (blueChance + redChance) && RedJellyAv[level] && !redJellys[redJellyCounter].InGame) {
 			SpawnRedJelly ();
-		} else if (chance < (blueChance + redChance + eelChance) && !eels[eelCounter].InGame) {
+		} else if (chance < (blueChance + redChance + eelChance) && EelAv[level] && !eels[eelCounter].InGame) {
 			SpawnEel ();
-		} else if (chance < (blueChance + redChance + eelChance + snakeChance) && !snakes[snakeCounter].InGame) {
+		} else if (chance < (blueChance + redChance + eelChance + snakeChance) && SnakeAv[level] && !snakes[snakeCounter].InGame) {
 			SpawnSnake ();
-		} else if (chance < (blueChance + redChance + eelChance + snakeChance + pufferChance1) && !puffers1[pufferCounter1].InGame) {
+		} else if (chance < (blueChance + redChance + eelChance + snakeChance + pufferChance1) && PufferAv1[level] && !puffers1[pufferCounter1].InGame) {
 			SpawnPuffer (false);
-		} else if (chance < (blueChance + redChance + eelChance + snakeChance + pufferChance1 + pufferChance2) && !puffers2[pufferCounter2].InGame) {
+		} else if (chance < (blueChance + redChance + eelChance + snakeChance + pufferChance1 + pufferChance2) && PufferAv2[level] && !puffers2[pufferCounter2].InGame) {
 			SpawnPuffer (true);
 		} else {
 			// chance can be past every share when no types are available, which also makes

@@ -58,7 +58,7 @@ public class PageSlider : MonoBehaviour {
 				SwipeRight();
 				pressed = false;
 			}
-			if (Input.GetTouch(0).phase == TouchPhase.Ended){
+			if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled){
 				pressed = false;
 			}
 		}
@@ -130,6 +130,10 @@ public class PageSlider : MonoBehaviour {
 		SetIndicator (0);
 		currentPage = 0;
 		lerper = 0;
+		goLeft = false;
+		goRight = false;
+		bounce = false;
+		pages[0].SetActive (true);
 		slideThis.localPosition = Vector3.zero;
 
 	}

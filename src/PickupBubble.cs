@@ -191,12 +191,12 @@ public class PickupBubble : MonoBehaviour {
 
 	void OnTriggerEnter (Collider col) {
 		bool playerTouch = (!tank.Active && player && player.Alive && !pickedUp && col.CompareTag (playerString) && player.CurrentBubble != this);
-		bool playerAlreadyHoldingMe =(player.CurrentBubble == this) ;
+		bool playerAlreadyHoldingMe =(player && player.CurrentBubble == this) ;
 
 		if (playerTouch){
 			PickedMeUp ();
 		}
-		else if (!playerAlreadyHoldingMe)
+		else if (!playerAlreadyHoldingMe && InGame)
 		{ 
 			Pop ();
 			aSource.Play ();

@@ -140,7 +140,7 @@ public class ShopSlider : MonoBehaviour
 			if (pressed && !waitingForPurchase) {		//Player manually dragging the shop
 				oldSpeed = scrollSpeed;
 				scrollSpeed = Input.GetTouch(0).deltaPosition.x * dragSpeedMutliplier;
-				if (Input.GetTouch(0).phase == TouchPhase.Ended) {	//player releasing the shop so free scroll is on
+				if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) {	//player releasing the shop so free scroll is on
 					pressed = false;
 					// The release speed is the average of the last two frames, scaled down. For
 					// example, 40 and 60 give 50 * 0.1 = 5, which is then clamped to

@@ -48,8 +48,9 @@ public class Snakefish : MonoBehaviour
 
 	public void AttackTrigger(Collider col)
 	{
-		// canAttack is cleared by Attack, so the snakefish bites at most once per Spawn.
-		if (canAttack && !player.Cought && !player.Invincible) 
+		// canAttack is cleared by Attack, so the snakefish bites at most once per Spawn, and only at
+		// the player.
+		if (canAttack && col.CompareTag(playerString) && !player.Cought && !player.Invincible) 
 			Attack();
 	}
 

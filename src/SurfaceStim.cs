@@ -14,9 +14,9 @@ public class SurfaceStim : MonoBehaviour {
 #region Unity Functions
 	void Start () {
 		flip = new Vector3(0, 180, 0);
-		// An object placed facing 180 degrees starts out heading toward +z, so it turns at +Dist
-		// first.
-		if(transform.localEulerAngles.y == 180) {
+		// An object placed facing 180 degrees starts out heading toward -z, so it turns at -Dist
+		// first; any other starts toward +z.
+		if(transform.localEulerAngles.y != 180) {
 			goingRight = true;
 		}
 	}

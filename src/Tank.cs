@@ -75,9 +75,9 @@ public class Tank : MonoBehaviour {
 
 	void LateUpdate () {
         if(InGame) {
-			// Leak bubble sound fades in over 1 s while the tank is in play and fades out over 1 s
-			// otherwise.
-			if(leakageVolume < leakageMaxVolume) {
+			// Leak bubble sound fades in over 1 s while the tank is in play until dropped, and fades
+			// out over 1 s after.
+			if(!dropped && leakageVolume < leakageMaxVolume) {
 				leakageVolume += Time.deltaTime;
 				if(leakageVolume > leakageMaxVolume) {
 					leakageVolume = leakageMaxVolume;

@@ -181,6 +181,7 @@ public class Torpedo : MonoBehaviour {
         hover = true;
         followPlayer = false;
         InGame = true;
+        slowDown = false;
         transform.localEulerAngles = startAngles;
         pickupLerp = 0;
         increaseVolume = true;

@@ -31,6 +31,19 @@ public class DiveTests
     }
 
     [Fact]
+    public void OnTheFirstLevelABusyBlueJellyfishLeavesTheEnemySlotEmpty()
+    {
+        Play.Game();
+        foreach (Jellyfish jelly in Play.Find<LevelSpawner>().GetComponentsInChildren<Jellyfish>(true))
+            if (jelly.Harmless)
+                Play.Spawn(jelly, Vector3.down * 500);
+        Play.Do("tap 540 1500");
+        Play.Taps(20);
+        Assert.True(Play.Logged("Could not spawn an enemy"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<Jellyfish>(), j => j.InGame && !j.Harmless);
+    }
+
+    [Fact]
     public void ADiveSwapsTheArtToDiveMaterialsAndTheShopItemsCarryTheirColours()
     {
         Gameplay gameplay = Play.Game();

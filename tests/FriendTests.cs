@@ -20,8 +20,11 @@ public class FriendTests
         float z = friends.SpawnedFriends[0].transform.position.z;
         Play.Do("wait 1");
         Assert.NotEqual(z, friends.SpawnedFriends[0].transform.position.z);
+        // They swim to and fro about the middle.
+        Play.Do("wait 4");
+        Assert.All(friends.SpawnedFriends, f => Assert.InRange(f.transform.position.z, -3.1f, 3.1f));
         // A round later they are still the same two.
-        Play.Do("wait 4", "tap 540 1500", "wait 14");
+        Play.Do("tap 540 1500", "wait 14");
         Assert.Equal(2, friends.SpawnedFriends.Count);
         Assert.Empty(Engine.Errors);
     }

@@ -100,7 +100,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void ASnakefishBitesAtWhatItsSensorFeelsAndPullsBackAtItsRetractSensor()
+    public void ASnakefishBitesAtTheFishInItsSensorAndPullsBackAtItsRetractSensor()
     {
         PlayerFish fish = Diving();
         // Facing +z, its sensor six ahead, raised with the dive speed.
@@ -115,8 +115,13 @@ public class HazardTests
         fish = Diving();
         snake = Spawn<Snakefish>(s => !s.InGame, fish.transform.position + new Vector3(0, 3, -6));
         snake.transform.localEulerAngles = Vector3.zero;
+        // Anything else in its sensor is not bitten at.
+        GameObject prop = new GameObject("Prop");
+        prop.AddComponent<Rigidbody>().isKinematic = true;
+        prop.AddComponent<BoxCollider>().transform.position = snake.transform.FindChild("Sensor").position;
         float z = snake.transform.position.z;
         Play.Do("wait 0.2");
+        Assert.False(snake.transform.FindChild("head/Mouth").gameObject.activeSelf);
         Assert.True(snake.transform.position.z < z - 2);
         Assert.True(fish.Alive);
     }

@@ -46,6 +46,12 @@ public class MenuTests
         Play.Do("swipe PageSlider 200", "wait 1", "swipe PageSlider 200", "wait 1");
         Assert.Equal(0, pages.currentPage);
         Assert.Equal(ButtonFlash.State.Selected, dots[0].MyState);
+        // A reset during a slide stops it and shows the first page again.
+        Play.Do("swipe PageSlider -200", "wait 1", "swipe PageSlider -200", "wait 0.05");
+        pages.Reset();
+        Play.Do("wait 1");
+        Assert.Equal(0, pages.currentPage);
+        Assert.True(pages.transform.FindChild("Pages/Page0").gameObject.activeSelf);
     }
 
     [Fact]

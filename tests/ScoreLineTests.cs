@@ -100,6 +100,16 @@ public class ScoreLineTests
     }
 
     [Fact]
+    public void AnAchievementThatFailsToReportIsTriedAgain()
+    {
+        Play.Game();
+        Play.Find<APGameCenterManager>().ReportAchievementPwn();
+        Play.Do("wait 0.1");
+        Assert.True(Play.Logged("Failed reporting points=1 to achievement with ID=Pwn."));
+        Assert.Equal(0, PlayerPrefs.GetInt("Pwn"));
+    }
+
+    [Fact]
     public void AFishWithAHatAtFiftyMetresIsAFashionista()
     {
         // The ninth character, the Bowler, wears a hat.
