@@ -209,7 +209,7 @@ public class CommunicationManager : MonoBehaviour {
         CancelAll();
         coinManager.TimedReward();
         yield return new WaitForSeconds(1.5f);
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleFreeCoins), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
     }
@@ -217,7 +217,7 @@ public class CommunicationManager : MonoBehaviour {
     public IEnumerator VideoRewardCom() {
         CancelAll();
         yield return new WaitForSeconds(1.5f);
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleFreeCoins), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
     }
@@ -232,7 +232,7 @@ public class CommunicationManager : MonoBehaviour {
     void BeatScoreCom() {
         CancelAll();
         celebrationShown = true;
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleNewBest), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
     }
@@ -241,7 +241,7 @@ public class CommunicationManager : MonoBehaviour {
         CancelAll();
         celebrationShown = true;
         beatFriend = false;
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         // Replaces the <name> tag in the stored text with the friend passed to BeatFriend.
         currentBubble.Speak(PlayerPrefs.GetString(bubbleBeatFriend).Replace(nameTag, beatFriendName), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
@@ -255,7 +255,7 @@ public class CommunicationManager : MonoBehaviour {
 
     void HelpCom() {
         CancelAll();
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleHelp), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
         helpShown = true;
@@ -265,7 +265,7 @@ public class CommunicationManager : MonoBehaviour {
     void TryToBeatCom() {
         CancelAll();
         tryBeatShown = true;
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleTryBeat).Replace(nameTag, NextFriendLine.FriendName).Replace(metersTag, NextFriendLine.Score.ToString()), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
     }
@@ -275,7 +275,7 @@ public class CommunicationManager : MonoBehaviour {
         // Coins short of 50. For example, a wallet of 20 gives 30. Explore-soon only qualifies
         // with 15 to 48 coins, so this is 2 to 35.
         int missing = 50 - coinManager.WalletSize();
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         string text;
         if (languageManager.CurrentLanguage == SystemLanguage.Russian) {
             // Russian text carries an extra tag, filled from LanguageManager.RussianValue for the
@@ -307,7 +307,7 @@ public class CommunicationManager : MonoBehaviour {
 
     IEnumerator NewCharacterCom(FallToSurface newFish) {
         yield return new WaitForSeconds(invokeTimeAfterExplore);
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         // Instantiated objects get "(Clone)" appended to their name, and it is removed before the
         // name goes into the bubble.
         currentBubble.Speak(PlayerPrefs.GetString(bubbleNewCharacter).Replace(nameTag, newFish.name.Replace(cloneTag, emptyString)), bubbleTime, newFish.transform);
@@ -317,7 +317,7 @@ public class CommunicationManager : MonoBehaviour {
 
     public IEnumerator OldSkydropCom() {
         yield return new WaitForSeconds(invokeTimeAfterExplore);
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleBadLuck), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
         fallingStuff = false;
@@ -325,7 +325,7 @@ public class CommunicationManager : MonoBehaviour {
 
     IEnumerator NewLocationCom() {
         yield return new WaitForSeconds(invokeTimeAfterExplore);
-        currentBubble = Instantiate(Bubble) as SpeachBubble;
+        currentBubble = Instantiate(Bubble);
         currentBubble.Speak(PlayerPrefs.GetString(bubbleNewLocation), bubbleTime, unlockables.CurrentCharacter.transform);
         unlockables.CurrentCharacter.Speak();
         fallingStuff = false;

@@ -91,7 +91,7 @@ public class LevelSpawner : MonoBehaviour {
 			for (int j = 0; j < LevelObjects[i].Amount; j++) {
 				// Copies are created in Awake so the FindObjectsOfType calls below include them in
 				// the pools.
-				LevelObject temp = (LevelObject)Instantiate (LevelObjects [i]);
+				LevelObject temp = Instantiate (LevelObjects [i]);
 				temp.transform.parent = transform;
 			}
 		}
@@ -255,22 +255,22 @@ public class LevelSpawner : MonoBehaviour {
 			numSpawns++;
 		}
 		if(BlueJellyAv[level]){
-			blueChance = (1f / (float)numSpawns);
+			blueChance = (1f / numSpawns);
 		}
 		if(RedJellyAv[level]){
-			redChance = (1f / (float)numSpawns);
+			redChance = (1f / numSpawns);
 		}
 		if(EelAv[level]){
-			eelChance = (1f / (float)numSpawns);
+			eelChance = (1f / numSpawns);
 		}
 		if(SnakeAv[level]){
-			snakeChance = (1f / (float)numSpawns);
+			snakeChance = (1f / numSpawns);
 		}
 		if(PufferAv1[level]){
-			pufferChance1 = (1f / (float)numSpawns);
+			pufferChance1 = (1f / numSpawns);
 		}
 		if(PufferAv2[level]){
-			pufferChance2 = (1f / (float)numSpawns);
+			pufferChance2 = (1f / numSpawns);
 		}
 
 		// If the pick's next pooled item is busy, the later checks are tried, though they fail

@@ -68,10 +68,10 @@ public class PageSlider : MonoBehaviour {
 
 			if (bounce) {
 				float r = Mathf.Abs(1f+ lerper * -2f);
-				slideThis.localPosition = Vector3.Lerp (Vector3.back*((float)currentPage-0.5f)*screenWidth, Vector3.back * ((float)currentPage *screenWidth), r);
+				slideThis.localPosition = Vector3.Lerp (Vector3.back*(currentPage-0.5f)*screenWidth, Vector3.back * (currentPage *screenWidth), r);
 			}
 			else { 
-				slideThis.localPosition = Vector3.Lerp (Vector3.back*((float)currentPage *screenWidth), Vector3.back * ((float)(currentPage-1) *screenWidth), lerper);
+				slideThis.localPosition = Vector3.Lerp (Vector3.back*(currentPage *screenWidth), Vector3.back * ((currentPage-1) *screenWidth), lerper);
 			}
 
 			if (lerper >= 1){
@@ -91,11 +91,11 @@ public class PageSlider : MonoBehaviour {
 
 			if (bounce) {
 				float r = Mathf.Abs(1f+ lerper * -2f);
-				slideThis.localPosition = Vector3.Lerp (Vector3.back*((float)currentPage+0.5f)*screenWidth, Vector3.back * ((float)currentPage *screenWidth), r);
+				slideThis.localPosition = Vector3.Lerp (Vector3.back*(currentPage+0.5f)*screenWidth, Vector3.back * (currentPage *screenWidth), r);
 			}
 			else {
 
-				slideThis.localPosition = Vector3.Lerp (Vector3.back*((float)currentPage *screenWidth), Vector3.back * ((float)(currentPage +1) *screenWidth), lerper);
+				slideThis.localPosition = Vector3.Lerp (Vector3.back*(currentPage *screenWidth), Vector3.back * ((currentPage +1) *screenWidth), lerper);
 			}
 
 			if (lerper >= 1){

@@ -136,7 +136,7 @@ public class PickupBubble : MonoBehaviour {
 			int bubbleCount = Mathf.RoundToInt(Mathf.Lerp (0,30, actualSize-minSize));
 			bubbles.transform.position = lagJoint.position;
 			bubbles.transform.localScale = Vector3.one * transform.localScale.x;
-			bubbles.Emit ((int)bubbleCount);
+			bubbles.Emit (bubbleCount);
 			UnSpawn ();
 		}
 	}

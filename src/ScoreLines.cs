@@ -53,7 +53,7 @@ public class ScoreLines : MonoBehaviour
 
         if (playerHiScore >= minimumScore)
         {
-            ScoreLine newLine = Instantiate(Line) as ScoreLine;
+            ScoreLine newLine = Instantiate(Line);
             newLine.SetFont();
             // Score s sits at y = -(s+1)*12 - Margin - Breakpoint; for s = 5 that is -72 - 0.35 +
             // 3 = -69.35, so the line breaks about 3 units deeper.
@@ -100,7 +100,7 @@ public class ScoreLines : MonoBehaviour
                 }
                 else
                 {
-                    newLine = Instantiate(Line) as ScoreLine;
+                    newLine = Instantiate(Line);
                     newLine.SetFont();
                     newLine.transform.position = new Vector3(depth, -(score + 1) * 12 - ScoreLine.Margin - ScoreLine.Breakpoint, 0);
                     newLine.SetName(name.ToUpper(), !localUser);

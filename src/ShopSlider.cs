@@ -212,7 +212,7 @@ public class ShopSlider : MonoBehaviour
 		// that is 10 units wide moves 1 unit.
 		float normalized = slide / screenPixelsX;
 		float hitPosition = worldWidth * normalized;
-		Vector3 endResult = slideThis.localPosition + (Vector3) (Vector3.forward * hitPosition);
+		Vector3 endResult = slideThis.localPosition + Vector3.forward * hitPosition;
 		// The panel is kept between +sliderMargin and -(sliderWidth + sliderMargin), which is one
 		// margin beyond the first and last items.
 		if (endResult.z > sliderMargin) 
@@ -275,7 +275,7 @@ public class ShopSlider : MonoBehaviour
 	{
 		// Re-centring and highlighting happen before ShopReady is cleared, because NewHighlight is
 		// ignored once the shop is not ready.
-		slideThis.localPosition = new Vector3 (0, 0, -(float) PlayerPrefs.GetInt(shopSelectionPref) * spacing);	//Prepare shop scroll position to has the last selected item as the center
+		slideThis.localPosition = new Vector3 (0, 0, -PlayerPrefs.GetInt(shopSelectionPref) * spacing);	//Prepare shop scroll position to has the last selected item as the center
 		NewHighlight (instantiatedItems [PlayerPrefs.GetInt (shopSelectionPref)], false);
 		// Which transition flag is used depends only on whether this shop sits above or below y 0.
 		if (transform.position.y > 0)
@@ -312,7 +312,7 @@ public class ShopSlider : MonoBehaviour
 			if (i != 0)												//No items except under idex 0 which is the panel midpoint is added to the Unlockables array owner of all locations or characters
 				unlockables.ShopItems.Add (instantiatedItems [i]);
 			if (instantiatedItems [i].Locked && i != 0) {			//Exception: 0 does not get padlock as it is the center start purchased always position
-				ShopItemLock LockSpawned = (ShopItemLock) Instantiate (LockForItems);
+				ShopItemLock LockSpawned = Instantiate (LockForItems);
 				LockSpawned.MyItem = instantiatedItems [i];
 				LockSpawned.transform.position = instantiatedItems [i].transform.position;
 				LockSpawned.transform.parent = instantiatedItems [i].transform.parent;
@@ -330,7 +330,7 @@ public class ShopSlider : MonoBehaviour
 		}
 
 		slideThis.localPosition = new Vector3(0, 0, 
-		                                      -(float) PlayerPrefs.GetInt (shopSelectionPref) * spacing);//returns the draggable panel to the last selected item
+		                                      -PlayerPrefs.GetInt (shopSelectionPref) * spacing);//returns the draggable panel to the last selected item
 		// sliderWidth is the z of the last item, which is (count-1)*spacing. For example, 5 items
 		// at 2.5 give 10.
 		sliderWidth = instantiatedItems [instantiatedItems.Length - 1].transform.localPosition.z;

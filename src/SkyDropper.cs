@@ -28,9 +28,9 @@ public class SkyDropper : MonoBehaviour
 
 		Vector3 position = new Vector3 (transform.position.x, transform.position.y,
 		 width * SingleRandomRange / 2 * Random.Range(-1f, 1f));
-		FallToSurface stuff= (FallToSurface) Instantiate(FallingStuff [dropIndex]);
+		FallToSurface stuff= Instantiate(FallingStuff [dropIndex]);
 		stuff.transform.position = position;
-		FallSplash splashy = (FallSplash)  Instantiate (Splash);
+		FallSplash splashy = Instantiate (Splash);
 		splashy.transform.parent = stuff.transform;
 		splashy.transform.localPosition = Vector3.zero;
 		stuff.Setup (splashy);
@@ -62,9 +62,9 @@ public class SkyDropper : MonoBehaviour
 				position = positions [i];
 
 			// Rows always use the first falling prefab.
-			FallToSurface stuff = (FallToSurface) Instantiate(FallingStuff [0]);
+			FallToSurface stuff = Instantiate(FallingStuff [0]);
 			stuff.transform.position = position;
-			FallSplash splashy = (FallSplash) Instantiate (Splash);
+			FallSplash splashy = Instantiate (Splash);
 			splashy.transform.parent = stuff.transform;
 			splashy.transform.localPosition = Vector3.zero;
 			stuff.Setup (splashy);

@@ -66,7 +66,7 @@ public class Trailer : MonoBehaviour {
         for(int i = 0 ; i < fallStuffStartPos.Length ; i++) {
             fallStuffStartPos[i] = fallStuff[i].transform.position;
             // Each falling prop gets its own copy of the splash effect.
-            fallStuff[i].Setup((FallSplash)Instantiate(FriendSplash));
+            fallStuff[i].Setup(Instantiate(FriendSplash));
             fallStuffStartEuler[i] = fallStuff[i].transform.localEulerAngles;
         }
     }
