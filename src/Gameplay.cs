@@ -408,9 +408,7 @@ public class Gameplay : MonoBehaviour
     Vector2 LatestTouch ()
     {
         Touch[] touches = Input.touches;
-        int i = touches.Length;
-        return touches[i - 1].position;
-       
+        return touches[touches.Length - 1].position;
     }
 
     bool RaycastForGUI ()
@@ -432,8 +430,7 @@ public class Gameplay : MonoBehaviour
     {
         // Maps a position to a pan value scaled by 0.6; at the screen edge (z = half width) the
         // result is 0.6.
-        float result = z / pannerWidth * pannerShrink;
-        return result;
+        return z / pannerWidth * pannerShrink;
     }
 
     /// <summary>

@@ -89,9 +89,7 @@ public static class ScreenToWorldHelper {
     {
 		float width = Vector3.Distance(ScreenToWorldHelper.BottomLeft(depth), ScreenToWorldHelper.BottomRight(depth));
 		float height = Vector3.Distance(ScreenToWorldHelper.BottomLeft(depth), ScreenToWorldHelper.TopLeft(depth));
-		Vector3 scale = new Vector3(1f, height, width);
-		
-		return scale;
+		return new Vector3(1f, height, width);
 	} 
 
     public static Vector3 MousePosition(float depth)
@@ -99,9 +97,7 @@ public static class ScreenToWorldHelper {
         // depth is the distance from the camera, not a world coordinate.
         Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, depth);
 
-        Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(mousePos);
-
-        return mouseWorldPos;
+        return Camera.main.ScreenToWorldPoint(mousePos);
 
     }
 }

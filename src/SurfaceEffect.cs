@@ -80,12 +80,11 @@ public class SurfaceEffect : MonoBehaviour {
                         aSource.Play();
                     }
                     // Only z tracks the player; x stays 0 and y follows the water surface height.
-                    transform.position = new Vector3(0, gameplay.SurfaceHeight, playerTrans.transform.position.z);
+                    transform.position = new Vector3(0, gameplay.SurfaceHeight, playerTrans.position.z);
                     float playerVel = Mathf.Abs(unlockables.CurrentCharacter.Velocity().z);
                     float distBetweenFrames = Vector3.Distance(lastPos, transform.position);
-                    // Volume eases toward speed scaled by frame time; boostMaxOp doubles as the
-                    // 0.2 s smoothing time here.
-                    swimVolume = Mathf.SmoothDamp(swimVolume, playerVel * Time.deltaTime * 2, ref audioSmoothVel, boostMaxOp);
+                    // Volume eases toward speed scaled by frame time, with a 0.2 s smoothing time.
+                    swimVolume = Mathf.SmoothDamp(swimVolume, playerVel * Time.deltaTime * 2, ref audioSmoothVel, 0.2f);
                     aSource.volume = swimVolume;
                     // Opacity fades in over 1 s while moving faster than Threshold per frame, and
                     // out four times faster when slower.
