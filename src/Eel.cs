@@ -26,7 +26,7 @@ public class Eel : MonoBehaviour {
     private int spinDir = 1;
     private float propOp = 1f;
     private Eye eyes;
-    private int propOpString;
+    private int propOpID;
     private Material propMat;
     private Vector3 propellerEulerLeft = new Vector3(0, 270, 0);
     private Vector3 propellerEulerRight = new Vector3(180, 270, 0);
@@ -37,7 +37,7 @@ public class Eel : MonoBehaviour {
     public int Dir = 1;
 
     void Awake() {
-        propOpString = Shader.PropertyToID("_Op");
+        propOpID = Shader.PropertyToID("_Op");
         eyes = transform.GetComponentInChildren<Eye>();
         propeller = transform.FindChild("Propeller").GetComponent<Renderer>();
         propMat = propeller.material;
@@ -65,7 +65,7 @@ public class Eel : MonoBehaviour {
                     propDir = new Vector3(propX, propY, propZ);
                     propZ += randPropZ * Time.deltaTime;
                     transform.Translate(propDir * Time.deltaTime * 50f);
-                    propMat.SetFloat(propOpString, propOp);
+                    propMat.SetFloat(propOpID, propOp);
                 }
                 else {
                     // Unspawns when outside the play area.

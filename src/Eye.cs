@@ -27,21 +27,21 @@ public class Eye : MonoBehaviour {
         isPlayer = transform.root.gameObject.CompareTag("Player");
         // deadEyes, mouth and mouthOpen are optional children. openEyes and closedEyes are
         // required.
-        Transform deadTr = transform.FindChild("deadEyes");
-        if (deadTr) {
-            deadEye = deadTr.GetComponent<Renderer>();
-            deadTr = null;
+        Transform child = transform.FindChild("deadEyes");
+        if (child) {
+            deadEye = child.GetComponent<Renderer>();
+            child = null;
         }
 
-        deadTr = transform.FindChild("mouth");
-        if (deadTr) {
-            mouth = deadTr.GetComponent<Renderer>();
-            deadTr = null;
+        child = transform.FindChild("mouth");
+        if (child) {
+            mouth = child.GetComponent<Renderer>();
+            child = null;
         }
 
-        deadTr = transform.FindChild("mouthOpen");
-        if (deadTr) {
-            openMouth = deadTr.GetComponent<Renderer>();
+        child = transform.FindChild("mouthOpen");
+        if (child) {
+            openMouth = child.GetComponent<Renderer>();
         }
         
 

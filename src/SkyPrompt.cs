@@ -63,10 +63,10 @@ public class SkyPrompt : MonoBehaviour
 	public void UpdateSize ()									//When showing a video prompt then the message are swapped so that the mesh is a suitable size to fit the text
 	{
 		// The mesh is never narrower than 2 units, even for short text.
-		float size = textRenderer.bounds.size.z + margin;
-		if (size < 2)
-			size = 2;
-		mesh.localScale = new Vector3 (size, 1, 1);
+		float width = textRenderer.bounds.size.z + margin;
+		if (width < 2)
+			width = 2;
+		mesh.localScale = new Vector3 (width, 1, 1);
 	}
 
 	void Update ()
