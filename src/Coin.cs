@@ -79,13 +79,13 @@ public class Coin: MonoBehaviour{
                 gameCenterManager.ReportAchievementTreasureDive(Value);
                 // Only values of 25, 50 and 100 set a treasure flag.
                 if (Value == 25){
-                    PlayerPrefs.SetInt("Treasure Diver 1", 1);
+                    PlayerPrefs.SetInt(APGameCenterManager.BigCoinAchievement1, 1);
                 }
                 else if (Value == 50){
-                    PlayerPrefs.SetInt("Treasure Diver 2", 1);
+                    PlayerPrefs.SetInt(APGameCenterManager.BigCoinAchievement2, 1);
                 }
                 else if (Value == 100){
-                    PlayerPrefs.SetInt("Treasure Diver 3", 1);
+                    PlayerPrefs.SetInt(APGameCenterManager.BigCoinAchievement3, 1);
                 }
 
             }

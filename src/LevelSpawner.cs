@@ -203,11 +203,11 @@ public class LevelSpawner : MonoBehaviour {
 				bool spawn = false;
 				// A big coin appears once two points before its depth, and only while its
 				// PlayerPrefs flag is still 0.
-				if(i == 0 && PlayerPrefs.GetInt("Treasure Diver 1") == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
+				if(i == 0 && PlayerPrefs.GetInt(APGameCenterManager.BigCoinAchievement1) == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
 					spawn = true;
-				}else if(i == 1 && PlayerPrefs.GetInt("Treasure Diver 2") == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
+				}else if(i == 1 && PlayerPrefs.GetInt(APGameCenterManager.BigCoinAchievement2) == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
 					spawn = true;
-				}else if(i == 2 && PlayerPrefs.GetInt("Treasure Diver 3") == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
+				}else if(i == 2 && PlayerPrefs.GetInt(APGameCenterManager.BigCoinAchievement3) == 0 && gameplay.Points > BigCoinsDepth[i] - 2){
 					spawn = true;
 				}
 				if (spawn) {

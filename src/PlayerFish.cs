@@ -130,7 +130,7 @@ public class PlayerFish : MonoBehaviour
     public bool Cought;
     Transform coughtBy;
 
-    int lifeString;
+    int lifeColorID;
 
     Quaternion deathRot;
 
@@ -155,7 +155,7 @@ public class PlayerFish : MonoBehaviour
         // Added to the velocity before LookRotation, so the facing always leans toward +x.
         turnOffset = new Vector3(1.5f, 0, 0);
 
-        lifeString = Shader.PropertyToID("_LifeColor");
+        lifeColorID = Shader.PropertyToID("_LifeColor");
 
         electro = FindObjectOfType<Electrocution>();
 
@@ -250,7 +250,7 @@ public class PlayerFish : MonoBehaviour
         // Example: Oxygen 10 gives 0.5, 80 gives 1, and a negative value gives 0.
         float colorOxygenLevel = Mathf.Clamp(Oxygen, 0, LifeColorLimit) / LifeColorLimit;
 
-        Shader.SetGlobalFloat(lifeString, colorOxygenLevel);
+        Shader.SetGlobalFloat(lifeColorID, colorOxygenLevel);
     }
 
     public void TiltControl(float tilt)
@@ -319,7 +319,7 @@ public class PlayerFish : MonoBehaviour
         if (Alive)
         {
             // Speed ratio, e.g. speed 5 gives 0.5.
-            mag = character.velocity.magnitude / depletionSpeed;
+            mag = character.velocity.magnitude / 10f;
 
             // A tap jumps playback to 1.7. It then decays toward 0.3 but never below the speed
             // ratio.
@@ -363,8 +363,8 @@ public class PlayerFish : MonoBehaviour
             if (!Alive && TurboDive)
             {
                 
-                    // A dead torpedo fish keeps travelling along its facing at 25 per second.
-                    character.Move(transform.forward * 25 * Time.deltaTime);
+                    // A dead torpedo fish keeps travelling along its facing at the torpedo dive speed.
+                    character.Move(transform.forward * diveSpeedTorpedo * Time.deltaTime);
 
             }
             else if (gameplay.EnteringLevel)

@@ -96,8 +96,8 @@ public class PufferBloated : MonoBehaviour
         rBody.interpolation = RigidbodyInterpolation.None;
         inGame = false;
 
-		// Parked at z = spinSpeed (100) and made kinematic, so physics leaves it still.
-		transform.position = Vector3.forward * spinSpeed;
+		// Parked at z = 100 and made kinematic, so physics leaves it still.
+		transform.position = Vector3.forward * 100;
         rBody.isKinematic = true;
     }
 

@@ -57,7 +57,7 @@ public class ScoreLines : MonoBehaviour
             newLine.SetFont();
             // Score s sits at y = -(s+1)*12 - Margin - Breakpoint; for s = 5 that is -72 - 0.35 +
             // 3 = -69.35, so the line breaks about 3 units deeper.
-            newLine.transform.position = new Vector3(depth, -(playerHiScore + 1) * 12 - ScoreLine.Margin - ScoreLine.Breakpoint, 0);
+            newLine.transform.position = new Vector3(depth, -(playerHiScore + 1) * Gameplay.DepthPerMeter - ScoreLine.Margin - ScoreLine.Breakpoint, 0);
 
             if (gameCenterManager.PlayerAuthenticated())
             {
@@ -102,7 +102,7 @@ public class ScoreLines : MonoBehaviour
                 {
                     newLine = Instantiate(Line);
                     newLine.SetFont();
-                    newLine.transform.position = new Vector3(depth, -(score + 1) * 12 - ScoreLine.Margin - ScoreLine.Breakpoint, 0);
+                    newLine.transform.position = new Vector3(depth, -(score + 1) * Gameplay.DepthPerMeter - ScoreLine.Margin - ScoreLine.Breakpoint, 0);
                     newLine.SetName(name.ToUpper(), !localUser);
                     newLine.SetDepth(score, PlayerPrefs.GetString(scoreLineUnit).Replace(depthTag, score.ToString()));
                     Debug.Log("Created a scoreline for " + name + " at " + score + " meters");
