@@ -171,10 +171,6 @@ public class APGameCenterManager : MonoBehaviour
 		if (!PlayerPrefs.HasKey (achievementPwn)) {
 			PlayerPrefs.SetInt (achievementPwn, 0);
 		}
-
-		if (!PlayerPrefs.HasKey (achievementScubaDiver)) {
-			PlayerPrefs.SetInt (achievementScubaDiver, 0);
-		}
 	}
 
 	/// <summary>

@@ -81,7 +81,6 @@ public class Gameplay : MonoBehaviour
     private float iGLeft, iGRight, iGUp;
     private Transform cam;
     private bool touched;
-    private static VoxelBusters.NativePlugins.UI.AlertDialogCompletion bh;
     private float sTime;
     int shaderSine, shaderTime;
 

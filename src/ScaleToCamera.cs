@@ -33,9 +33,6 @@ public class ScaleToCamera : MonoBehaviour
                 y = width;
             else if (MyX == Axis.Z)
                 z = width;
-
-            if (MyX == Axis.X)
-                x = width;
 		}
 		
 		if(ScaleY)
