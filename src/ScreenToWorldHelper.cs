@@ -62,24 +62,24 @@ public static class ScreenToWorldHelper {
 	/// <summary>
 	/// Width and height are measured on the plane at the given x.
 	/// </summary>
-	public static float Width(float objectPosY)
+	public static float Width(float height)
     {
-		return Vector3.Distance(TopLeft(objectPosY), TopRight(objectPosY));
+		return Vector3.Distance(TopLeft(height), TopRight(height));
 	}
 
-    public static float Height(float objectPosY)
+    public static float Height(float height)
     {
-		return Vector3.Distance(TopLeft(objectPosY), BottomLeft(objectPosY));
+		return Vector3.Distance(TopLeft(height), BottomLeft(height));
 	}
 
-    public static float Left(float objectPosY)
+    public static float Left(float height)
     {
-        return Camera.main.ViewportToWorldPoint(new Vector3(0, 0, Camera.main.transform.position.x - objectPosY)).z;
+        return Camera.main.ViewportToWorldPoint(new Vector3(0, 0, Camera.main.transform.position.x - height)).z;
     }
 
-    public static float Right(float objectPosY)
+    public static float Right(float height)
     {
-        return Camera.main.ViewportToWorldPoint(new Vector3(1, 0, Camera.main.transform.position.x - objectPosY)).z;
+        return Camera.main.ViewportToWorldPoint(new Vector3(1, 0, Camera.main.transform.position.x - height)).z;
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class SkyPrompt : MonoBehaviour
 	}
 	const float speedShow = 0.03f,				//How quickly to appear
 				speedHide = 0.1f;				//How quickly to disappear
-	const string hideHash = "Hide";				//For calling the Hide function
+	const string hideString = "Hide";				//For calling the Hide function
 	const string russianTag = "<russianCurrency1>",//for swapping text in _ads for video_ text in multiple languages to customize the films per language
 				 coinsTag = "<coins>";
 	const string videoPrompt = "videoPrompt";	//PlayerPrefkey for getting the correct prompt
@@ -115,7 +115,7 @@ public class SkyPrompt : MonoBehaviour
 					unlockables.Explore ();
 					pSystem.Emit (15);
 				}
-				Invoke (hideHash, 0.15f);
+				Invoke (hideString, 0.15f);
 			}
 		}
 	}
